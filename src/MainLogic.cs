@@ -183,6 +183,8 @@ public class MainLogic : MonoBehaviour
             if (GUI.Button(new Rect(_w / 1.3f / 2, _h / 1.3f - 110, _w / 1.3f / 2, 100), "Play Again", textStyle))
             {
                 playersMoney = 500;
+                moneyGUI = playersMoney.ToString();
+                creditsObj.SendMessage("MyText", moneyGUI);
                 doneSpinning = true;
                 PlayerPrefs.SetInt("TotalMoney", 500);
                 lostMoney = false;
