@@ -27,7 +27,7 @@ namespace UnityEngine
 
         internal static readonly List<GameObject> scene = new List<GameObject>();
 
-        private static readonly List<(MonoBehaviour owner, IEnumerator routine, double due)> routines = new List<(MonoBehaviour, IEnumerator, double)>();
+        private static readonly List<(IEnumerator routine, double due)> routines = new List<(IEnumerator, double)>();
 
         private static List<string> drawnBefore = new List<string>();
 
@@ -66,7 +66,7 @@ namespace UnityEngine
             foreach (var entry in routines.ToList().Where(r => r.due <= time))
             {
                 routines.Remove(entry);
-                Resume(entry.owner, entry.routine);
+                Resume(entry.routine);
             }
             GUI.shown = new List<string>();
             foreach (var behaviour in Behaviours())
@@ -104,11 +104,11 @@ namespace UnityEngine
 
         private static List<MonoBehaviour> Behaviours() => scene.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
 
-        internal static void Resume(MonoBehaviour owner, IEnumerator routine)
+        internal static void Resume(IEnumerator routine)
         {
             if (routine.MoveNext())
             {
-                routines.Add((owner, routine, time + (routine.Current is WaitForSeconds wait ? wait.seconds : Time.deltaTime)));
+                routines.Add((routine, time + (routine.Current is WaitForSeconds wait ? wait.seconds : Time.deltaTime)));
             }
         }
 
@@ -123,7 +123,7 @@ namespace UnityEngine
             }
             if (method.Invoke(behaviour, method.GetParameters().Length == 0 ? null : new[] { value }) is IEnumerator routine)
             {
-                Resume(behaviour, routine);
+                Resume(routine);
             }
             return true;
         }
@@ -192,7 +192,7 @@ namespace UnityEngine
     {
         internal bool hasStarted;
 
-        public void StartCoroutine(IEnumerator routine) => Engine.Resume(this, routine);
+        public void StartCoroutine(IEnumerator routine) => Engine.Resume(routine);
     }
 
     public class Transform : Component
