@@ -122,6 +122,11 @@ public class MainLogic : MonoBehaviour
             PlayerPrefs.SetInt("TotalMoney", 500);
             playersMoney = 500;
         }
+        // A balance of 0 saved while the lost-money dialog was up brings the dialog back.
+        if (playersMoney == 0)
+        {
+            lostMoney = true;
+        }
         spinOne = GameObject.Find("Spinner1");
         spinTwo = GameObject.Find("Spinner2");
         spinThree = GameObject.Find("Spinner3");

@@ -227,6 +227,9 @@ public class JobTests
         Engine.Tap(150, 650);
         Assert.Equal(0, Engine.level);
         Assert.Equal(500, PlayerPrefs.GetInt("TotalMoney"));
+
+        Start(1, money: 0);
+        Assert.True(Shows("It seems you have lost all your money."));
     }
 
     [Fact]
