@@ -200,7 +200,7 @@ public class MainLogic : MonoBehaviour
 
     public virtual IEnumerator TouchThem()
     {
-        RaycastHit hit = default(RaycastHit);
+        RaycastHit hit;
         if (Input.GetMouseButtonUp(0) && doneSpinning && !showPayout && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit, 20))
         {
             if (hit.transform.tag == "Spin")

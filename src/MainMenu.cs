@@ -77,7 +77,7 @@ public class MainMenu : MonoBehaviour
 
     public virtual void TouchThem()
     {
-        RaycastHit hit = default(RaycastHit);
+        RaycastHit hit;
         // While store is true, taps on the menu objects are ignored.
         if (Input.GetMouseButtonUp(0) && !store && Physics.Raycast(camera.ScreenPointToRay(Input.mousePosition), out hit, 20))
         {
